@@ -59,6 +59,7 @@ namespace Telerik.Web.UI
             MasterTableView.Bind(table != null ? table.Rows : (IEnumerable)DataSource);
         }
 
+        // Binds on every request, so the items and their tick boxes exist before their events are raised.
         protected override void OnLoad(EventArgs e)
         {
             base.OnLoad(e);
