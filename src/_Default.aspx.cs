@@ -18,13 +18,17 @@ namespace RadGridExport
         const int COLCOUNT = 5;
 
         Hashtable selectedIndexesPerPage = null;
+        bool pageChanged = false;
 
         protected void Page_Load(object sender, EventArgs e)
         {
             if (!Page.IsPostBack)
             {
-                // A fresh visit drops the ticks remembered from an earlier visit in this session.
+                // A fresh visit drops the ticks and the filter remembered from an earlier visit in this
+                // session.
                 ClearSessionIndexHash();
+                Session["isFiltered"] = null;
+                Session["SelectedItems"] = null;
             }
             // The grid is rebuilt on every request, postbacks included, so the dynamic control
             // exists again before its paging, sorting and checkbox events are raised.
@@ -88,13 +92,14 @@ namespace RadGridExport
         }
         void radGrid_PreRender(object sender, EventArgs e)
         {
-            if (Session["isFiltered"] != null)
+            if (Session["SelectedItems"] != null)
             {
             }
-            else
+            else if (pageChanged)
             {
                 // Ticks are restored only while unfiltered, because the filtered rows no longer
-                // match the saved page positions.
+                // match the saved page positions, and only on a page just moved to: while a page
+                // stays, its boxes hold its ticks.
                 LoadSelectedItems();
             }
         }
@@ -111,6 +116,7 @@ namespace RadGridExport
             // The selection is saved before the page changes, while SelectedItems and
             // CurrentPageIndex still refer to the page being left.
             SaveSelectedItemsPerPage();
+            pageChanged = true;
         }
 
         void radGrid_NeedDataSource(object source, GridNeedDataSourceEventArgs e)
@@ -157,9 +163,13 @@ namespace RadGridExport
             }
             if (listIndexID.Count > 0)
             {
-                // The list is stored only when something on the page is ticked, so a page with no
-                // ticks keeps whatever list it already had.
                 selectedIndexesPerPage[radGrid.MasterTableView.CurrentPageIndex] = listIndexID;
+            }
+            else if (Session["SelectedItems"] == null)
+            {
+                // A shown page with no ticks drops its list. Filtered rows show no ticks, so their
+                // pages keep theirs.
+                selectedIndexesPerPage.Remove(radGrid.MasterTableView.CurrentPageIndex);
             }
             Session["selectedIndexesPerPage"] = selectedIndexesPerPage;
         }

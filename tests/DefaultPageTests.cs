@@ -42,11 +42,13 @@ public class DefaultPageTests
             return response;
         }
 
-        // Ticks the box of the item-th row on the page, which posts back on its own.
-        public void Tick(int item)
+        // Ticks, or with on false unticks, the box of the item-th row on the page, which posts back
+        // on its own.
+        public void Tick(int item, bool on = true)
         {
             string box = "RadGrid1$Item" + item + "$chkBox1";
-            Html = Html.Replace("name=\"" + box + "\"", "name=\"" + box + "\" checked=\"checked\"");
+            Html = Html.Replace("name=\"" + box + "\" checked=\"checked\"", "name=\"" + box + "\"");
+            if (on) Html = Html.Replace("name=\"" + box + "\"", "name=\"" + box + "\" checked=\"checked\"");
             Post(box);
         }
     }
@@ -74,6 +76,13 @@ public class DefaultPageTests
         browser.Post("RadGrid1", "0");
         // Row-1 and Row-3 are ticked again, Row-2 is not.
         Assert.Equal(new[] { "RadGrid1$Item0$chkBox1", "RadGrid1$Item2$chkBox1" }, browser.Ticked);
+        // Unticked boxes stay unticked, and a page with all its ticks removed comes back with none.
+        browser.Tick(2, false);
+        Assert.Equal(new[] { "RadGrid1$Item0$chkBox1" }, browser.Ticked);
+        browser.Tick(0, false);
+        browser.Post("RadGrid1", "1");
+        browser.Post("RadGrid1", "0");
+        Assert.Empty(browser.Ticked);
         browser.Get();
         Assert.Empty(browser.Ticked);
     }
@@ -87,11 +96,18 @@ public class DefaultPageTests
         browser.Tick(1);
         browser.Post("", button: "btnFilter");
         Assert.Equal(new[] { "Row-2", "Row-5" }, browser.Rows);
-        // With nothing ticked there is nothing to filter by, and all ten rows stay.
-        browser = new Browser();
+        browser.Post("", button: "btnFilter");
+        Assert.Equal(new[] { "Row-2", "Row-5" }, browser.Rows);
+        // A new visit drops the filter. With nothing ticked there is nothing to filter by, all ten
+        // rows stay, and ticks are still kept per page.
+        browser.Get();
         browser.Post("", button: "btnFilter");
         Assert.Equal(new[] { "Row-1", "Row-2", "Row-3" }, browser.Rows);
         Assert.Equal(4, browser.PageLinks);
+        browser.Tick(0);
+        browser.Post("RadGrid1", "1");
+        browser.Post("RadGrid1", "0");
+        Assert.Equal(new[] { "RadGrid1$Item0$chkBox1" }, browser.Ticked);
     }
 
     [Fact]
