@@ -27,7 +27,6 @@ namespace RadGridExport
                 // A fresh visit drops the ticks and the filter remembered from an earlier visit in this
                 // session.
                 ClearSessionIndexHash();
-                Session["isFiltered"] = null;
                 Session["SelectedItems"] = null;
             }
             // The grid is rebuilt on every request, postbacks included, so the dynamic control
