@@ -153,7 +153,6 @@ namespace RadGridExport
         {
             Hashtable selectedIndexesPerPage = GetSessionIndexHash();
             ArrayList listIndexID = new ArrayList();
-            GridItemCollection collection = radGrid.SelectedItems;
             foreach (GridItem item in radGrid.SelectedItems)
             {
                 // Each entry is "itemIndex:ID". For example, "2:6" is the third row on the page,
@@ -241,7 +240,6 @@ namespace RadGridExport
         {
             CheckBox chkBox = new CheckBox();
             chkBox.AutoPostBack = true;
-            GridDataItem parent = (GridDataItem)chkBox.NamingContainer;
 
             chkBox.ID = "chkBox1";
             chkBox.CheckedChanged += new EventHandler(chkBox_CheckedChanged);

@@ -130,6 +130,4 @@ namespace Telerik.Web.UI
             return keyValues[keyName];
         }
     }
-
-    public class GridItemCollection : List<GridItem> { }
 }

@@ -2,6 +2,7 @@
 // src/ calls, written from those calls. The grid rebinds through NeedDataSource on every request.
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Web.UI;
@@ -42,14 +43,9 @@ namespace Telerik.Web.UI
             set { MasterTableView.CurrentPageIndex = value; }
         }
 
-        public GridItemCollection SelectedItems
+        public List<GridItem> SelectedItems
         {
-            get
-            {
-                GridItemCollection items = new GridItemCollection();
-                items.AddRange(MasterTableView.Items.Where(item => item.Selected));
-                return items;
-            }
+            get { return MasterTableView.Items.Where(item => item.Selected).ToList<GridItem>(); }
         }
 
         public void Rebind()
