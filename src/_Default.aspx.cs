@@ -248,11 +248,11 @@ namespace RadGridExport
 
         private void chkBox_CheckedChanged(object sender, EventArgs e)
         {
-            CheckBox chktoogle = (CheckBox)sender;
-            GridDataItem gridDataItem = (GridDataItem)chktoogle.NamingContainer;
+            CheckBox chkToggle = (CheckBox)sender;
+            GridDataItem gridDataItem = (GridDataItem)chkToggle.NamingContainer;
             // Ticking a box marks its row as selected, which is what SaveSelectedItemsPerPage
             // reads.
-            gridDataItem.Selected = chktoogle.Checked;
+            gridDataItem.Selected = chkToggle.Checked;
         }
     }
 }
